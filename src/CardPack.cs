@@ -120,12 +120,13 @@ public class CardPack : MonoBehaviour, IPointerClickHandler
     }
 
     /// <summary>
-    /// Only swaps the markers; locked stays true, so clicks are still ignored afterwards.
+    /// Swaps the markers and clears locked, so the pack can be selected afterwards.
     /// </summary>
     public void unlock () {
         if (!locked) return;
         if (display) return;
 
+        locked = false;
         lockedMarker.gameObject.SetActive(false);
         unlockMarker.gameObject.SetActive(true);
     }

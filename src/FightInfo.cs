@@ -57,16 +57,17 @@ public class FightInfo : MonoBehaviour
             child.gameObject.SetActive(display);
         }
 
-        // The attack button is always hidden here, even on show.
+        // The attack button stays hidden until prepareFight shows it.
         attack_button.gameObject.SetActive(false);
     }
 
     /// <summary>
-    /// Only stores positions; doFight uses them later.
+    /// Stores the positions for doFight and shows the attack button that starts it.
     /// </summary>
     public void prepareFight (Vector2 attacker, Vector2 attacked) {
         this.attacker = attacker;
         this.attacked = attacked;
+        attack_button.gameObject.SetActive(true);
     }
 
     public void doFight () {

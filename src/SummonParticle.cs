@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Marks a summoning plate on a platform.
+/// </summary>
+public class SummonParticle : MonoBehaviour {
+}

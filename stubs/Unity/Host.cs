@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine's player loop, scenes, input, time and resources. Host is the
 // host side that the engine itself would be: it runs frames, presses keys and resets the scene.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -181,7 +180,7 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) => Host.held.TryGetValue(key, out int frame) && frame == Host.frameCount;
     }
 
-    public enum KeyCode { None, Return, Escape, Space, KeypadEnter, UpArrow, DownArrow, RightArrow, LeftArrow }
+    public enum KeyCode { Return, Escape, KeypadEnter, UpArrow, DownArrow, RightArrow, LeftArrow }
 
     public class TextAsset : Object
     {
@@ -197,7 +196,7 @@ namespace UnityEngine
             if (typeof(T) == typeof(TextAsset))
             {
                 string file = new[] { ".json", ".txt" }.Select(ext => Path.Combine(AppContext.BaseDirectory, "Resources", path + ext)).FirstOrDefault(File.Exists);
-                return file == null ? null : new TextAsset { name = path, text = File.ReadAllText(file) } as T;
+                return file == null ? null : new TextAsset { text = File.ReadAllText(file) } as T;
             }
             Type type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(path)).FirstOrDefault(t => t != null && t.IsSubclassOf(typeof(MonoBehaviour)));
             if (type == null) return null;

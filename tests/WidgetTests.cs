@@ -63,15 +63,22 @@ public class WidgetTests : SceneTest
         Assert.True(canvas == null);
     }
 
+    int clicks;
+
+    HotkeyButton Hotkey(out EventSystem events, out GameObject field)
+    {
+        events = Add<EventSystem>("EventSystem");
+        field = Child("Field");
+        HotkeyButton hotkey = Add<HotkeyButton>("Button");
+        hotkey.GetComponent<Button>().onClick.AddListener(() => clicks++);
+        return hotkey;
+    }
+
     [Fact]
     public void HotkeyClicksButtonAndSelectsField()
     {
-        EventSystem events = Add<EventSystem>("EventSystem");
-        GameObject field = Child("Field");
-        HotkeyButton hotkey = Add<HotkeyButton>("Button");
+        HotkeyButton hotkey = Hotkey(out EventSystem events, out GameObject field);
         hotkey.navigateToField = field;
-        int clicks = 0;
-        hotkey.GetComponent<Button>().onClick.AddListener(() => clicks++);
 
         Host.Press(KeyCode.Escape);
         Frames(2);
@@ -82,12 +89,7 @@ public class WidgetTests : SceneTest
     [Fact]
     public void HotkeyWithoutAllowAlwaysWaitsWhileSomethingIsSelected()
     {
-        EventSystem events = Add<EventSystem>("EventSystem");
-        GameObject field = Child("Field");
-        HotkeyButton hotkey = Add<HotkeyButton>("Button");
-        hotkey.allowAlways = false;
-        int clicks = 0;
-        hotkey.GetComponent<Button>().onClick.AddListener(() => clicks++);
+        Hotkey(out EventSystem events, out GameObject field).allowAlways = false;
         events.SetSelectedGameObject(field);
 
         Host.Press(KeyCode.Escape);

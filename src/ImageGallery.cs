@@ -123,8 +123,9 @@ public class ImageGallery : MonoBehaviour
             return;
         }
 
-        title.text = this.images[current_index].title;
-        subtitle.text = this.images[current_index].subtitle;
+        // Title and Subtitle children are optional; Start leaves them null when missing.
+        if (title != null) title.text = this.images[current_index].title;
+        if (subtitle != null) subtitle.text = this.images[current_index].subtitle;
     }
 
     [System.Serializable]

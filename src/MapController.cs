@@ -119,10 +119,9 @@ public class MapController : MonoBehaviour {
                 }
             }
         }
-        // Size is max + |min| + 1, which equals the span only when min is 0 or lower, e.g. x from
-        // -3 to 4 gives 4 + 3 + 1 = 8 pixels.
-        int mapSizeX = ((int)(highest.x + Mathf.Abs(lowest.x)) + 1);
-        int mapSizeY = ((int)(highest.y + Mathf.Abs(lowest.y)) + 1);
+        // Size is the span max - min + 1, e.g. x from -3 to 4 gives 4 + 3 + 1 = 8 pixels.
+        int mapSizeX = ((int)(highest.x - lowest.x) + 1);
+        int mapSizeY = ((int)(highest.y - lowest.y) + 1);
         Texture2D mini_map = new Texture2D(mapSizeX, mapSizeY, TextureFormat.ARGB32, false);
 
         //clear texture
@@ -191,6 +190,11 @@ public class MapController : MonoBehaviour {
 
         yield return new WaitForEndOfFrame();
 
+        // The previous minimap's texture and sprite are released before they are replaced.
+        if (MapManager.current.mini_map != null) {
+            Destroy(MapManager.current.mini_map_image.sprite);
+            Destroy(MapManager.current.mini_map);
+        }
         MapManager.current.mini_map = mini_map;
         // Point filtering keeps every platform as one sharp pixel when scaled up.
         MapManager.current.mini_map.filterMode = FilterMode.Point;
@@ -312,8 +316,10 @@ public class MapController : MonoBehaviour {
         if (ClientController.isMyTurn) {
             if (GameMenuController.current.currentPlayerPhase == Phases.PLAN_PHASE_1 || GameMenuController.current.currentPlayerPhase == Phases.PLAN_PHASE_2) {
                 showAllPossiblePlatforms();
+                return;
             }
         }
+        generateMap();
     }
 
     public void Rpc_syncPlatform( Vector2 pos, bool useable, bool isBuilt ) {

@@ -39,7 +39,10 @@ public class SettingsPanel : MonoBehaviour {
         }
 
 
-        // FindIndex gives -1 when the current window size is not one of the listed resolutions.
+        // A window size that is not one of the listed resolutions is added, so it can be shown.
+        if (resolution_dropdown.options.FindIndex(option => option.text == Screen.width + "x" + Screen.height) <= -1) {
+            resolution_dropdown.options.Add(new Dropdown.OptionData(Screen.width + "x" + Screen.height));
+        }
         resolution_dropdown.value = resolution_dropdown.options.FindIndex(option => option.text == Screen.width + "x" + Screen.height);
 
         int value = (int)Screen.fullScreenMode;

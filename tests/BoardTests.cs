@@ -163,7 +163,7 @@ public class BoardTests : SceneTest
     }
 
     [Fact]
-    public void BuildOutsideMyPlanPhaseOnlyRedrawsMap()
+    public void BuildAndDestroyOutsideMyPlanPhaseOnlyRedrawMap()
     {
         Board();
         MapController.current.loadMapForPlayers(2);
@@ -181,6 +181,9 @@ public class BoardTests : SceneTest
         Frames(10);
         Assert.False(P(2, 0).gameObject.activeSelf || P(0, 2).gameObject.activeSelf);
         Assert.False(circle.gameObject.activeSelf);
+
+        MapController.current.destroyPlatform(new Vector2(0, 1));
+        Assert.Equal(new Color(0, 0, 0), DrawMap().GetPixel(0, 1));
     }
 
     [Fact]

@@ -189,14 +189,14 @@ namespace UnityEngine
 
     public static class Resources
     {
-        /// <summary>A TextAsset from Resources/&lt;path&gt;.json or .txt beside the build; a GameObject is a
+        /// <summary>A TextAsset from Resources/&lt;path&gt;.json beside the build; a GameObject is a
         /// prefab holding the game's MonoBehaviour of that name (project prefabs are not written).</summary>
         public static T Load<T>(string path) where T : Object
         {
             if (typeof(T) == typeof(TextAsset))
             {
-                string file = new[] { ".json", ".txt" }.Select(ext => Path.Combine(AppContext.BaseDirectory, "Resources", path + ext)).FirstOrDefault(File.Exists);
-                return file == null ? null : new TextAsset { text = File.ReadAllText(file) } as T;
+                string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".json");
+                return File.Exists(file) ? new TextAsset { text = File.ReadAllText(file) } as T : null;
             }
             Type type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(path)).FirstOrDefault(t => t != null && t.IsSubclassOf(typeof(MonoBehaviour)));
             if (type == null) return null;

@@ -48,7 +48,7 @@ public class SettingsPanel : MonoBehaviour {
         int value = (int)Screen.fullScreenMode;
         // The dropdown has three entries while FullScreenMode has four; Windowed (3) is shown as
         // the third entry and MaximizedWindow (2) has no entry of its own.
-        if (value == 3) value = 2;
+        if (value == (int)FullScreenMode.Windowed) value = 2;
 
         fullscreen_mode_dropdown.value = value;
 
@@ -114,10 +114,10 @@ public class SettingsPanel : MonoBehaviour {
         int newValue = fullscreen_mode_dropdown.value;
         // Maps the dropdown back to the enum: the third entry (2) becomes Windowed (3), the
         // reverse of the mapping in Start.
-        if (newValue == 2) newValue = 3;
+        if (newValue == 2) newValue = (int)FullScreenMode.Windowed;
         Screen.fullScreenMode = (FullScreenMode)newValue;
-        // 1 is FullScreenWindow, the same mode that locks the resolution dropdown in Start.
-        resolution_dropdown.interactable = newValue != 1;
+        // FullScreenWindow is the same mode that locks the resolution dropdown in Start.
+        resolution_dropdown.interactable = newValue != (int)FullScreenMode.FullScreenWindow;
     }
 
 }

@@ -120,8 +120,8 @@ public class MapController : MonoBehaviour {
             }
         }
         // Size is the span max - min + 1, e.g. x from -3 to 4 gives 4 + 3 + 1 = 8 pixels.
-        int mapSizeX = ((int)(highest.x - lowest.x) + 1);
-        int mapSizeY = ((int)(highest.y - lowest.y) + 1);
+        int mapSizeX = (int)(highest.x - lowest.x) + 1;
+        int mapSizeY = (int)(highest.y - lowest.y) + 1;
         Texture2D mini_map = new Texture2D(mapSizeX, mapSizeY, TextureFormat.ARGB32, false);
 
         //clear texture
@@ -200,7 +200,7 @@ public class MapController : MonoBehaviour {
         MapManager.current.mini_map.filterMode = FilterMode.Point;
 
         MapManager.current.mini_map_image.sprite = Sprite.Create(mini_map,
-                new Rect(0, 0, (mini_map).width, (mini_map).height),
+                new Rect(0, 0, mini_map.width, mini_map.height),
                 new Vector2(0.5f, 0.5f));
     }
 
